@@ -102,16 +102,15 @@ namespace SELROTEC.CSharp.Standard
             //クラス取得
             Type type = this.GetType();
 
-            //SqlDataAdapter._adapter を直接取得
-            FieldInfo fieldInfo = type.GetField(FIELDNAME_ADAPTER, BindingFlags.NonPublic | BindingFlags.Instance);
-            // The adapter is read before InitAdapter runs, so it must already exist. The reference
-            // is kept and changed after initialization.
-            SqlDataAdapter adapter = (SqlDataAdapter)fieldInfo.GetValue(this);
-
             //InitAdapter を呼び出す
             MethodInfo methodInfo = type.GetMethod("InitAdapter", BindingFlags.NonPublic | BindingFlags.Instance);
             methodInfo.Invoke(this, null);
 
+            //SqlDataAdapter._adapter を直接取得
+            FieldInfo fieldInfo = type.GetField(FIELDNAME_ADAPTER, BindingFlags.NonPublic | BindingFlags.Instance);
+            // The adapter is read after InitAdapter has built it, so the settings go to the adapter
+            // that Update uses.
+            SqlDataAdapter adapter = (SqlDataAdapter)fieldInfo.GetValue(this);
 
             // With None, rows are not refreshed from command results. This is required for batched
             // updates, and it also means generated keys are not read back.
