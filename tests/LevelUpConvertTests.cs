@@ -138,6 +138,12 @@ namespace Tests
                 dataAccess.Connection.Open();
                 Assert.Equal(ConnectionState.Open, dataAccess.Connection.State);
             }
+            using (SampleDataAccess dataAccess = new SampleDataAccess(StandInConnectionString + ";Password=secret", 7))
+            {
+                dataAccess.SetCommandTimeout();
+                dataAccess.Connection.Open();
+                Assert.Equal(ConnectionState.Open, dataAccess.Connection.State);
+            }
         }
 
         [Fact]

@@ -157,9 +157,11 @@ namespace SELROTEC.ACSystem.Fxn.LevelUpConvert
 
             if(!_isSetCommandTimeout) throw new FxnAplicationException(this.GetType().ToString() + " --- SetCommandTimeout が呼び出されていません");
             
-            // Comparison is ordinal on the full string, so even a whitespace change counts as
-            // modified.
-            if (baseSqlConnection.ConnectionString != _defaultConnectionString) throw new FxnAplicationException(this.GetType().ToString() + " --- ConnectionString が変更されています");
+            // An open connection reports its string without the password unless Persist Security
+            // Info is set, so the stored string is compared in that form, keyword by keyword.
+            SqlConnectionStringBuilder defaultConnectionString = new SqlConnectionStringBuilder(_defaultConnectionString);
+            if (!defaultConnectionString.PersistSecurityInfo) defaultConnectionString.Remove("Password");
+            if (!defaultConnectionString.EquivalentTo(new SqlConnectionStringBuilder(baseSqlConnection.ConnectionString))) throw new FxnAplicationException(this.GetType().ToString() + " --- ConnectionString が変更されています");
         }
 
         protected override void Dispose(bool disposing)
