@@ -15,7 +15,8 @@ namespace SELROTEC.CSharp.Standard
     /// メイン開発者へ放り投げるためのクラスボックス
     /// </remarks>
     public class LaxTableAdapter : Component
-    {        /// <summary>
+    {
+        /// <summary>
         /// InitCommandCollectionメソッドのフィールド名
         /// </summary>
         private const string FIELDNAME_COMMANDCOLLECTION = "CommandCollection";
@@ -45,21 +46,19 @@ namespace SELROTEC.CSharp.Standard
             get
             {
                 //クラス取得
-                Type type =  this.GetType();
+                Type type = this.GetType();
 
                 //CommandCollection取得
-                PropertyInfo PropertyInfo
+                PropertyInfo propertyInfo
                     = type.GetProperty(
                 FIELDNAME_COMMANDCOLLECTION,
                 BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public
                 );
 
                 //CommandCollection取得
-                SqlCommand[] SqlCommands = (SqlCommand[])PropertyInfo.GetValue(this, null);
-
                 // Reads the generated CommandCollection property by name. If the subclass has no
-                // such property, PropertyInfo is null and this throws.
-                return SqlCommands;
+                // such property, propertyInfo is null and this throws.
+                return (SqlCommand[])propertyInfo.GetValue(this, null);
             }
         }
 
