@@ -56,20 +56,19 @@ namespace SELROTEC.ACSystem.Fxn.LevelUpConvert
         {
             // Every property whose current value is a SqlConnection gets replaced. Properties that
             // are null at the time are skipped and are not set.
-            PropertyInfo[] PropertyInfos = this.GetType().GetProperties(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
+            PropertyInfo[] propertyInfos = this.GetType().GetProperties(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public);
 
-            SqlConnection sqlConnection2;
+            SqlConnection currentConnection;
             //SqlConnection
-            foreach (var PropertyInfo in PropertyInfos)
+            foreach (var propertyInfo in propertyInfos)
             {
-                sqlConnection2 = PropertyInfo.GetValue(this, null) as SqlConnection;
+                currentConnection = propertyInfo.GetValue(this, null) as SqlConnection;
 
-                if (sqlConnection2 != null)
+                if (currentConnection != null)
                 {
                     // The property setter of a generated adapter usually pushes the connection to
                     // its commands as well.
-                    PropertyInfo.SetValue(this, sqlConnection, null);
-                    sqlConnection2 = sqlConnection;
+                    propertyInfo.SetValue(this, sqlConnection, null);
                 }
 
             }
